@@ -1,0 +1,226 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Stage 5 controller, following the same step flow as stage 4.
+/// </summary>
+public class Stage_5_Manager : MonoBehaviour {
+
+	public Texture2D FlagTexture;
+	public Text EnemiesSoilderCount;
+	public LevelsSteps[] LevelSteps;
+	public SupportTeamSteps[] SupportSoildersSteps;
+	public GameObject ActiveGroupSupportTeam;
+	public AudioClip FinalStepMusic;
+
+	public string GameData;
+
+	int KilledEnemiesCount;
+	bool soilderKilled;
+	
+	int CurrentMembersInTheGroup;
+	Transform CurrentGroupActivated;
+	
+	bool StageStarted;
+
+	// Use this for initialization
+	void Start () {
+		StageStarted = false;
+		KilledEnemiesCount = 0;
+	}
+
+	
+	public void StartLoadingStage(){
+		for (int i = 0; i < LevelSteps.Length; i++) {
+			// StepNumber decides which step is loaded, while i - 1 decides the previous step, so
+			// the array order must match step order.
+			if(LevelSteps[i].StepNumber == StagesManager.instance.StageCurrentStep){
+				//invoke objects
+				if(LevelSteps[i].ShowObjects.Length > 0){
+					for ( int b = 0; b < LevelSteps[i].ShowObjects.Length; b++)
+					{
+						LevelSteps[i].ShowObjects[b].gameObject.SetActive (true);
+					}
+				}
+				//activate enemies and soilder in this step
+				if(LevelSteps[i].EnemyGroup != null){
+					LevelSteps[i].EnemyGroup.SetActive (true);
+					for (int d = 0; d < LevelSteps[i].EnemyGroup.transform.childCount; d++) {
+						// Enemy targets are assigned only when the step has an allied
+						// SoildersGroup.
+						if(LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<DaeshSoilder>() && LevelSteps[i].SoildersGroup != null){
+							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<DaeshSoilder>().GroupEnemyTarget = LevelSteps[i].SoildersGroup.transform;
+						}else if(LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>() && LevelSteps[i].SoildersGroup != null){
+							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>().GroupTargets = LevelSteps[i].SoildersGroup.transform;
+							
+						}
+					}
+				}
+				//desabel the last soilders and activate new soilders
+				if(((i - 1) >= 0) && LevelSteps[i - 1].SoildersGroup != null){
+					LevelSteps[i - 1].SoildersGroup.SetActive (false);
+				}
+				//activate new soilders
+				if(LevelSteps[i].SoildersGroup != null){
+					LevelSteps[i].SoildersGroup.SetActive (true);
+				}
+				
+				//active block wall
+				if(LevelSteps[i].BlockWall != null){
+					LevelSteps[i].BlockWall.SetActive (true);
+				}
+				
+				// A step without an EnemyGroup throws here, as only the activation above checks it
+				// for null.
+				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				
+				//reset the numbers of the killed enemies
+				KilledEnemiesCount = 0;
+				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+
+				// Step index 0 never moves the player; later steps spawn at the previous step's
+				// PlayerPos.
+				if(i > 0 && LevelSteps[i - 1].PlayerPos != null){
+				GameObject.FindWithTag("Player").transform.position = LevelSteps[i - 1].PlayerPos.position;
+				GameObject.FindWithTag("Player").transform.rotation = LevelSteps[i - 1].PlayerPos.rotation;
+				}
+				//play sound
+				if(LevelSteps.Length - 1 == i && FinalStepMusic != null){
+					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1f, true, false, 0f);
+				}
+			}else if(LevelSteps[i].StepNumber < StagesManager.instance.StageCurrentStep){
+				if(LevelSteps[i].BlockWall != null){
+					LevelSteps[i].BlockWall.SetActive (false);
+				}
+				if(LevelSteps[i].Flag != null){
+					LevelSteps[i].Flag.material.mainTexture = FlagTexture;
+				}
+			}
+		}
+		StageStarted = true;
+	}
+	
+	public void SaveGame(){
+		print ("stage 5 save game");
+		for (int i = 0; i < LevelSteps.Length; i++) {
+			if(LevelSteps[i].StepNumber == StagesManager.instance.StageCurrentStep){
+				if(LevelSteps[i].BlockWall != null){
+					LevelSteps[i].BlockWall.SetActive (false);
+				}
+				if(LevelSteps[i].Flag != null){
+					LevelSteps[i].Flag.transform.parent.GetComponent<Animation>().Play ();
+				}
+			}
+		}
+		
+		//Check to end the game
+		if(StagesManager.instance.StageCurrentStep + 1 > LevelSteps.Length){
+			Invoke("GoToNextStage",8);
+		}else{
+			SaveCurrentPoint();
+		}
+	}
+	void GoToNextStage(){
+		GameObject.FindWithTag("Player").GetComponent<AudioSource>().Stop();
+		GamePlayMenuManager.instance.OpenGamePlayMenu ();
+		Time.timeScale = 1;
+		StagesManager.instance.OpenNewStage ();
+	}
+	//-----------------
+	void SaveCurrentPoint(){
+		// Advanced before SavePoint, so the saved checkpoint names the step about to load.
+		StagesManager.instance.StageCurrentStep ++;
+		StagesManager.instance.SavePoint();
+		LoadNextStep();
+	}
+	/// <summary>
+	/// Earlier soldier groups stay active and enemy targets are not reassigned here, unlike in
+	/// StartLoadingStage.
+	/// </summary>
+	void LoadNextStep(){
+		for (int i = 0; i < LevelSteps.Length; i++) {
+			if(LevelSteps[i].StepNumber == StagesManager.instance.StageCurrentStep){
+				//invoke objects
+				if(LevelSteps[i].ShowObjects.Length > 0){
+					for ( int b = 0; b < LevelSteps[i].ShowObjects.Length; b++)
+					{
+						LevelSteps[i].ShowObjects[b].gameObject.SetActive (true);
+					}
+				}
+				//reset the numbers of the killed enemies
+				KilledEnemiesCount = 0;
+				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+				
+				//activate enemies and soilder in this step
+				LevelSteps[i].EnemyGroup.SetActive (true);
+				if(LevelSteps[i].SoildersGroup != null){
+					LevelSteps[i].SoildersGroup.SetActive (true);
+				}
+				
+				//active block wall
+				if(LevelSteps[i].BlockWall != null){
+					LevelSteps[i].BlockWall.SetActive (true);
+				}
+				
+				//play sound
+				if(LevelSteps.Length - 1 == i && FinalStepMusic != null){
+					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1f, true, false, 0f);
+				}
+				
+				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+			}
+		}
+	}
+	void OneOfEnemyMembersKilled(){
+		CurrentMembersInTheGroup --;
+		KilledEnemiesCount ++;
+		// The shown total counts only the enemies still alive, so 3 enemies read "1 / 2" after one
+		// kill.
+		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + CurrentMembersInTheGroup.ToString();
+		//save data
+		if(CurrentMembersInTheGroup == 0 && PlayerHealth.instance.PlayerAlive){
+			Invoke("SaveGame",2);
+		}
+	}
+	void ActiveSupportTeam(){
+		ActiveGroupSupportTeam.SetActive (true);
+		for (int i = 0; i < SupportSoildersSteps.Length; i++) {
+			if(SupportSoildersSteps[i].StepNumber == StagesManager.instance.StageCurrentStep){
+				for (int b = 0; b < SupportSoildersSteps[i].SupportSoilders.Length; b++) {
+					// Every Soilder entry must be set and carry ArmySoilder; unlike stage 4 there
+					// is no null check.
+					SupportSoildersSteps[i].SupportSoilders[b].Soilder.GetComponent<ArmySoilder>().MoveAndDoAction(SupportSoildersSteps[i].SupportSoilders[b].TargetPlace,
+					                                                                                               SupportSoildersSteps[i].SupportSoilders[b].Attacking,
+					                                                                                               CurrentGroupActivated);
+
+				}
+			}
+		}
+	}
+	
+	
+	[System.Serializable]
+	public struct LevelsSteps{
+		public int StepNumber;
+		public GameObject EnemyGroup;
+		public GameObject SoildersGroup;
+		public GameObject BlockWall;
+		public Renderer Flag;
+		public Transform PlayerPos;
+		public GameObject[] ShowObjects;
+		
+	}
+	[System.Serializable]
+	public struct SupportTeam{
+		public GameObject Soilder;
+		public Transform TargetPlace;
+		public bool Attacking;
+	}
+	[System.Serializable]
+	public struct SupportTeamSteps{
+		public int StepNumber;
+		public SupportTeam[] SupportSoilders;
+	}
+}
