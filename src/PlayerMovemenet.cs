@@ -145,8 +145,9 @@ public class PlayerMovemenet : MonoBehaviour {
 				PlayerDied = false;
 				Weapons.gameObject.SetActive(true);
 			}
-			// PC input is read every frame and overwrites any joystick or button values.
-			PCControllersButtons();
+			// The on-screen joystick and buttons drive the player when active, else the PC input.
+			if (ActiveJoystickControl) PhoneControllersButtons();
+			else PCControllersButtons();
 			if (!DoNotMove) MovePlayer();
 			if (!DonotChangeCharacterMovement) ChangeWCharacterMovement();
 		}

@@ -318,7 +318,7 @@ public class PlayerShooting : MonoBehaviour
         // zoom and shooting all see this frame's buttons.
         if (Stop == false && PlayerHealth.instance.PlayerAlive == true)
         {
-            PCControllersButtons();
+            if (!PlayerMovemenet.instance.ActiveJoystickControl) PCControllersButtons();
             SwitchWeaponPCButtons();
             // Reload button
             if (ButtonReloading == true && Reloading == false && SwitchingWeapon == false)

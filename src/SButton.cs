@@ -44,6 +44,8 @@ public class SButton : MonoBehaviour
 	}
 	void Update ()
 	{
+		if (Input.touchSupported) PhoneControl ();
+		else MouseControl ();
 	}
 	void PhoneControl ()
 	{

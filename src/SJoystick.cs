@@ -69,6 +69,8 @@ public class SJoystick : MonoBehaviour
 	{
 		//update the rect pixel inset in with the pixel inset of the joystick
 		rect = new Rect (Jback.pixelInset.x, Jback.pixelInset.y, Jback.pixelInset.width, Jback.pixelInset.height);
+		if (Input.touchSupported) MobileControl ();
+		else MouseControl ();
 	}
 	void MobileControl ()
 	{

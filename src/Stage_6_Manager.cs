@@ -132,7 +132,7 @@ public class Stage_6_Manager : MonoBehaviour
 	/// ends 8 seconds later.
 	/// </summary>
 	public void SaveGame () {
-		print ("stage 5 save game");
+		print ("stage 6 save game");
 		for (int i = 0; i < LevelSteps.Length; i++) {
 			if (LevelSteps [i].StepNumber == StagesManager.instance.StageCurrentStep) {
 				if (LevelSteps [i].BlockWall != null) {

@@ -12,7 +12,7 @@ public class WeaponDetails : MonoBehaviour
 	//	  █   ▄ ▀▄▀
 
 	////////////////////////////
-	public enum TypeOfWeapon {Blade, Gun, MachineGun, Sniper, RPG, Grenade, Detonator};
+	public enum TypeOfWeapon {knife, Gun, MachineGun, Sniper, RPG, Grenade, Detonator};
 
 	public TypeOfWeapon WeaponType;
 
