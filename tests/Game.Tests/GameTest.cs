@@ -30,4 +30,22 @@ public abstract class GameTest
 	protected static T Get<T>(string name) => Find(name).GetComponent<T>();
 	protected static string Save => PlayerPrefs.GetString(MainMenuManager.saveGameName);
 	protected static int Count(string name) => Host.SceneObjects().Count(g => g.name == name);
+	protected static string Text(string name) => Get<UnityEngine.UI.Text>(name).text;
+
+	/// <summary>Loads the stage and runs its first frame (Start).</summary>
+	protected static void LoadStage(int number)
+	{
+		Host.LoadScene("Stage_" + number);
+		Host.RunFrame();
+	}
+
+	protected static Transform Player => Find("Player").transform;
+	protected static WeaponDetails Weapon(int slot) => PlayerShooting.instance.Weapons.GetChild(slot).GetComponent<WeaponDetails>();
+	protected static void Kill(string name) => Find(name).SendMessage("GetDamage", 1000);
+
+	protected static void Teleport(float x, float y, float z)
+	{
+		Player.position = new Vector3(x, y, z);
+		Host.RunFrame();
+	}
 }

@@ -1,0 +1,82 @@
+using UnityEngine;
+using Xunit;
+
+public class StageTests : GameTest
+{
+	[Fact]
+	public void S0_FreshStageFillsMagazinesAndASaveRestoresStepTeamAndWeapons()
+	{
+		LoadStage(1);
+		for (int slot = 0; slot < 7; slot++) Assert.Equal(Weapon(slot).ShootingOptions.MaxBullets, Weapon(slot).currentBullets);
+		Assert.Equal("30/4", Text("Bullets"));
+		Assert.True(Find("MachineGun").activeSelf);
+		Kill("Enemy_1_1");
+		Kill("Enemy_1_2");
+		Run("wait 2.1");
+		Assert.Equal("2;1;0^4^30/1^3^12/5^0^1/|||||||", Save);
+
+		PlayerPrefs.SetString(MainMenuManager.saveGameName, "3;2;0^60^30/4^10^5/||||||");
+		LoadStage(1);
+		Assert.Equal(3, StagesManager.instance.StageCurrentStep);
+		Assert.Equal(2, MainMenuManager.ChosedFaselNumber);
+		Assert.Equal(new[] { 0, 4 }, PlayerShooting.instance.WeaponAllowToUse);
+		Assert.Equal(60, Weapon(0).ShootingOptions.BulletsStores);
+		Assert.Equal(5, Weapon(4).currentBullets);
+		Assert.Equal(10, Weapon(4).ShootingOptions.BulletsStores);
+		Assert.True(Find("EnemyGroup_3").activeSelf);
+		Assert.False(Find("EnemyGroup_2").activeSelf);
+		Assert.False(Find("Wall_2").activeSelf);
+		Assert.True(Find("Wall_3").activeSelf);
+		Assert.Equal("WhiteFlag", Get<Renderer>("Flag_2").material.mainTexture.name);
+		Assert.Equal(Find("PlayerPos_2").transform.position, Player.position);
+		Assert.Equal("0 / 1", Text("EnemiesCount"));
+		Assert.Equal("Team2", Get<Renderer>("Sleeve").material.mainTexture.name);
+	}
+
+	[Fact]
+	public void S1_Stage1EndToEnd()
+	{
+		LoadStage(1);
+		Assert.Equal("0 / 2", Text("EnemiesCount"));
+		Kill("Enemy_1_1");
+		Assert.Equal("1 / 1", Text("EnemiesCount"));
+		Kill("Enemy_1_2");
+		Run("wait 2.1");
+		Assert.False(Find("Wall_1").activeSelf);
+		Assert.True(Get<Animation>("FlagPole_1").isPlaying);
+		Assert.True(Find("EnemyGroup_2").activeSelf);
+		Assert.Equal("0 / 2", Text("EnemiesCount"));
+		Run("wait 1.5");
+		Assert.Equal("WhiteFlag", Get<Renderer>("Flag_1").material.mainTexture.name);
+		Kill("Enemy_2_1");
+		Kill("Enemy_2_2");
+		Run("wait 2.1");
+		Kill("Enemy_3_1");
+		Run("wait 2.1");
+		Assert.Contains("stage 1 save game", Host.Log);
+		Assert.False(Find("WinWindow").activeSelf);
+		Run("wait 8");
+		Assert.True(Find("WinWindow").activeSelf);
+		Assert.True(Find("GamePlayMenu").activeSelf);
+		Assert.Equal("1", Save.Split('|')[1]);
+		Run("click Next");
+		Assert.True(Find("NextStageSplash").activeSelf);
+		Run("wait 2.1");
+		Assert.Equal("Stage_2", Host.CurrentScene);
+	}
+
+	[Fact]
+	public void S8_DeathOpensTheLoseWindowASecondLaterAndStopsTime()
+	{
+		LoadStage(1);
+		Find("Player").SendMessage("GetDamage", 5000);
+		Assert.False(PlayerHealth.instance.PlayerAlive);
+		Assert.Equal("0", Text("Health"));
+		Run("wait 0.9");
+		Assert.False(Find("LoseWindow").activeSelf);
+		Run("wait 0.2");
+		Assert.True(Find("LoseWindow").activeSelf);
+		Assert.Equal(0, Time.timeScale);
+		Assert.False(Find("Weapons").activeSelf);
+	}
+}
