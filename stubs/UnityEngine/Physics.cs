@@ -83,7 +83,9 @@ namespace UnityEngine
 			grounded = false;
 			if (motion.y < 0)
 			{
-				float floor = Physics.FloorBelow(this, min, max);
+				// The rounded bottom stands only on what is under its middle.
+				Vector3 c = (min + max) / 2, foot = new Vector3(0.01f, 0, 0.01f);
+				float floor = Physics.FloorBelow(this, new Vector3(c.x - foot.x, min.y, c.z - foot.z), new Vector3(c.x + foot.x, max.y, c.z + foot.z));
 				if (min.y + motion.y <= floor) { moved.y = floor - min.y; grounded = true; }
 				else moved.y = motion.y;
 			}
@@ -143,7 +145,8 @@ namespace UnityEngine
 			return false;
 		}
 
-		/// <summary>The highest solid top under the box, or minus infinity.</summary>
+		/// <summary>The highest solid top under the box (a top below its middle counts, so a box
+		/// that grew into the floor stands on it again), or minus infinity.</summary>
 		internal static float FloorBelow(Collider self, Vector3 min, Vector3 max)
 		{
 			float floor = float.NegativeInfinity;
@@ -151,7 +154,7 @@ namespace UnityEngine
 			{
 				if (c.isTrigger || Own(self, c)) continue;
 				c.Box(out Vector3 cmin, out Vector3 cmax);
-				if (min.x < cmax.x - Eps && max.x > cmin.x + Eps && min.z < cmax.z - Eps && max.z > cmin.z + Eps && cmax.y <= min.y + 0.05f && cmax.y > floor)
+				if (min.x < cmax.x - Eps && max.x > cmin.x + Eps && min.z < cmax.z - Eps && max.z > cmin.z + Eps && cmax.y <= (min.y + max.y) / 2 && cmax.y > floor)
 					floor = cmax.y;
 			}
 			return floor;
