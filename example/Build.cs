@@ -10,6 +10,7 @@ public static class Build
 		GameObject g = new GameObject(name);
 		if (parent != null) g.transform.parent = parent;
 		g.transform.localPosition = new Vector3(x, y, z);
+		g.transform.localRotation = Quaternion.identity;
 		return g;
 	}
 

@@ -38,6 +38,7 @@ public static class StageContent
 		sea.AddComponent<MeshRenderer>().materials = new[] { new Material { mainTexture = Build.Tex("Sand") }, new Material { mainTexture = Build.Tex("Water") } };
 		sea.AddComponent<Sea_animation>().MaterialIndex = 1;
 		StageScene.Box("Tower", s.World, new Vector3(-20, 7.5f, 5), new Vector3(4, 15, 4)).tag = "Concret";
+		StageScene.Box("hull", s.World, new Vector3(14, 1, 14), new Vector3(3, 2, 4)).tag = "Metal";
 		s.Wire<Stage_1_Manager>(new[] { one, two, three });
 	}
 

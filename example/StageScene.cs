@@ -401,7 +401,13 @@ public class StageScene
 
 	public GameObject Place(string name, Transform parent, Vector3 position) => Build.Obj(name, parent, position.x, position.y, position.z);
 
-	public GameObject Trigger(string name, Vector3 position, Vector3 size) => Box(name, World, position, size, true);
+	/// <summary>A trigger volume on the Ignore Raycast layer, so that sight lines pass it.</summary>
+	public GameObject Trigger(string name, Vector3 position, Vector3 size)
+	{
+		GameObject g = Box(name, World, position, size, true);
+		g.layer = 2;
+		return g;
+	}
 
 	public EventCollider Event(string name, Vector3 position, string function, string command)
 	{
