@@ -80,3 +80,103 @@ public class StageTests : GameTest
 		Assert.False(Find("Weapons").activeSelf);
 	}
 }
+
+public class StageFlowTests : GameTest
+{
+	/// <summary>Kills every member of the active enemy group: soldiers and tanks directly, posts
+	/// and trucks through their gunner.</summary>
+	static void ClearGroup(int step)
+	{
+		foreach (Transform member in Host.SceneObjects().Find(g => g.name == "EnemyGroup_" + step).GetComponentsInChildren<Transform>())
+			if (member.GetComponent<DaeshSoilder>() != null || member.GetComponent<TankManager>() != null) member.SendMessage("GetDamage", 1000);
+	}
+
+	[Fact]
+	public void S2_Stage2StepsSendSupportOrdersAndAimEnemiesAtTheSupport()
+	{
+		LoadStage(2);
+		Transform support = Find("SupportGroup_1").transform;
+		Assert.True(support.gameObject.activeSelf);
+		Assert.Equal("Place_1_1", Get<ArmySoilder>("Ally_1").PlaceTarget.name);
+		Assert.True(Get<ArmySoilder>("Ally_1").Plans.AllowShooting);
+		Assert.Equal(Find("EnemyGroup_1").transform, Get<ArmySoilder>("Ally_1").GroupEnemyTarget);
+		Assert.Equal(support, Get<DaeshSoilder>("Enemy_1_1").GroupEnemyTarget);
+		Assert.Equal(support, Get<Minigun_Soilder>("MinigunPost_1").GroupTargets);
+		Assert.Equal(support, Get<Minigun_Soilder>("MinigunPost_1").Target.parent);
+		Assert.True(Find("Crates_1").activeSelf);
+		Assert.False(Find("Barrier_1").activeSelf);
+
+		ClearGroup(1);
+		Run("wait 2.1");
+		Assert.Contains("stage 2 save game", Host.Log);
+		Assert.True(Find("SupportGroup_2").activeSelf);
+		Assert.Equal("Place_2_1", Get<ArmySoilder>("Ally_3").PlaceTarget.name);
+		ClearGroup(2);
+		Run("wait 10.1");
+		Assert.True(Find("WinWindow").activeSelf);
+	}
+
+	[Fact]
+	public void S3_Stage3EscortLosesOnNoBulletsOrADeadEscortAndEndsAtTheBuilding()
+	{
+		LoadStage(3);
+		Weapon(0).currentBullets = 1;
+		Run("wait 0.6", "axis Mouse X 18", "wait 0.02", "key Mouse0", "wait 0.9");
+		Assert.False(Find("LoseWindow").activeSelf);
+		Run("wait 0.2");
+		Assert.True(Find("LoseWindow").activeSelf);
+
+		Time.timeScale = 1;
+		LoadStage(3);
+		Find("EscortSoldier").SendMessage("GetDamage", 500);
+		Run("wait 1.1");
+		Assert.True(Find("LoseWindow").activeSelf);
+		Assert.Equal(0, Time.timeScale);
+
+		Time.timeScale = 1;
+		LoadStage(3);
+		ClearGroup(1);
+		Run("wait 2.1");
+		Assert.True(PlayerShooting.instance.StopShooting);
+		Assert.True(Get<Animation>("Message").isPlaying);
+		Teleport(0, 1.2f, 25);
+		Assert.False(PlayerShooting.instance.StopShooting);
+		Assert.Equal("EscortPlace", Get<ArmySoilder>("EscortSoldier").PlaceTarget.name);
+		Run("wait 12");
+		Assert.True(Find("BuildingExplosion").activeSelf);
+		Assert.False(Find("Building").activeSelf);
+		Assert.True(Find("BuildingDestroyed").activeSelf);
+		Assert.False(Find("WinWindow").activeSelf);
+		Run("wait 8");
+		Assert.True(Find("WinWindow").activeSelf);
+		Assert.Equal("1", Save.Split('|')[3]);
+	}
+
+	[Fact]
+	public void S4to7_SupportTeamTriggerAndEachStageToItsEnd()
+	{
+		for (int stage = 4; stage <= 7; stage++)
+		{
+			LoadStage(stage);
+			Assert.False(Find("SupportTeam").activeSelf);
+			Teleport(0, 1.2f, 5);
+			Assert.True(Find("SupportTeam").activeSelf);
+			Assert.Equal("Place_1", Get<ArmySoilder>("Ally_1").PlaceTarget.name);
+			Assert.Equal(Find("EnemyGroup_1").transform, Get<ArmySoilder>("Ally_1").GroupEnemyTarget);
+			ClearGroup(1);
+			Run("wait 2.1");
+			Assert.Contains("stage " + stage + " save game", Host.Log);
+			Assert.Equal("2", Save.Split('|')[stage - 1].Split(';')[0]);
+			ClearGroup(2);
+			Run("wait 10.1");
+			Assert.True(Find("WinWindow").activeSelf);
+			Assert.True(Find("GamePlayMenu").activeSelf);
+		}
+		MainMenuManager.FirstStart = false;
+		Run("click Next", "wait 2.1");
+		Assert.Equal("MainMenu", Host.CurrentScene);
+		Run("wait 0.1");
+		Assert.True(Get<AudioSource>("MainMenuManager").isPlaying);
+		Assert.Equal("7", Get<MainMenuManager>("MainMenuManager").FinalStageUserReached);
+	}
+}
