@@ -106,6 +106,7 @@ public static class Commands
 			else if (c is CharacterController cc) parts.Add("height=" + cc.height + " isGrounded=" + cc.isGrounded + " enabled=" + cc.enabled);
 			else if (c is CapsuleCollider cap) parts.Add("height=" + cap.height + " enabled=" + cap.enabled);
 			else if (c is Animation an) parts.Add("isPlaying=" + an.isPlaying);
+			else if (c is Text text) parts.Add("text=" + text.text);
 			else if (c is MonoBehaviour)
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 				{

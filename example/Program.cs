@@ -15,6 +15,7 @@ public static class Program
 			else scene = a;
 		}
 		Host.SetPlayerPrefsFile("playerprefs.txt");
+		Host.SetMouse(Screen.width / 2, Screen.height / 2);
 		Scenes.Register(touch);
 		Host.LoadScene(scene);
 		string line;
