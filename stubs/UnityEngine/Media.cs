@@ -187,6 +187,5 @@ namespace UnityEngine
 	{
 		/// <summary>Records the label; the host reads the last frame's labels.</summary>
 		public static void Label(Rect position, string text, GUIStyle style) => Host.labels.Add(text);
-		public static void Label(Rect position, string text) => Host.labels.Add(text);
 	}
 }

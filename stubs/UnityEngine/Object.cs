@@ -153,7 +153,6 @@ namespace UnityEngine
 		/// <summary>Calls the method after delay seconds of scaled time.</summary>
 		public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time);
 		public void CancelInvoke(string methodName) => Host.CancelInvokes(this, methodName);
-		public void CancelInvoke() => Host.CancelInvokes(this, null);
 		public static void print(object message) => Debug.Log(message);
 	}
 
@@ -181,7 +180,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
 		/// <summary>Setting the parent keeps the world pose.</summary>

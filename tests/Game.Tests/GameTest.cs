@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>Each test starts a fresh world: new PlayerPrefs, statics as a new game has them, the
 /// example's scenes, and the output kept in Out.</summary>
-public abstract class GameTest
+public abstract class GameTest : System.IDisposable
 {
 	protected readonly StringWriter Out = new StringWriter();
 
@@ -20,6 +20,9 @@ public abstract class GameTest
 		StagesManager.StartFromStagesWindow = false;
 		Scenes.Register(false);
 	}
+
+	/// <summary>No script threw or logged an error along the way.</summary>
+	public void Dispose() => Assert.Empty(Host.Errors);
 
 	protected static void Run(params string[] commands)
 	{

@@ -44,7 +44,7 @@ public class MainMenuTests : GameTest
 	[Fact]
 	public void M3_ContinueLoadsTheFurthestStageAfterTheLoadingScreen()
 	{
-		PlayerPrefs.SetString(MainMenuManager.saveGameName, "1;1|3;2||||||");
+		PlayerPrefs.SetString(MainMenuManager.saveGameName, "1;1|2;2;0^4^30/1^3^12/|||||");
 		Host.LoadScene("MainMenu");
 		Run("wait 0.1", "click Continue");
 		Assert.True(Find("LoadingScreen").activeSelf);
