@@ -58,7 +58,7 @@ public class MainMenuTests : GameTest
 	[Fact]
 	public void M4_StagesUnlockAskToStartOverSaveTheTeamAndLoad()
 	{
-		PlayerPrefs.SetString(MainMenuManager.saveGameName, "1|3;2||||||");
+		PlayerPrefs.SetString(MainMenuManager.saveGameName, "1|2;2;0^4^30/||||||");
 		Host.LoadScene("MainMenu");
 		Run("wait 0.1", "click Stages");
 		Assert.True(Get<Button>("Stage2").interactable);
@@ -71,10 +71,17 @@ public class MainMenuTests : GameTest
 		Run("wait 0.6");
 		Assert.True(Find("FaselsWindow").activeSelf);
 		Assert.False(Find("ShowConfirmStartOver").activeSelf);
+		Run("key Escape", "click Stage1", "key Escape", "wait 1.6");
+		Assert.False(Find("FaselsWindow").activeSelf);
 
-		Run("key Escape", "click Stage2", "wait 1.6");
+		Run("click Stages", "click Stage2", "wait 1.6");
 		Assert.True(Find("ShowConfirmStartOver").activeSelf);
-		Run("click StartOverYes", "click Fasel3");
+		Run("click StartOverNo", "click Fasel2", "wait 1.1");
+		Assert.Equal("1|2;2;0^4^30/||||||", Save);
+		Assert.Equal("Stage_2", Host.CurrentScene);
+
+		Host.LoadScene("MainMenu");
+		Run("wait 0.1", "click Stages", "click Stage2", "wait 1.6", "click StartOverYes", "click Fasel3");
 		Assert.Equal("1|1;3||||||", Save);
 		Assert.Equal(3, MainMenuManager.ChosedFaselNumber);
 		Assert.True(StagesManager.StartFromStagesWindow);

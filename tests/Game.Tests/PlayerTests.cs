@@ -244,6 +244,8 @@ public class PlayerTests : GameTest
 		Run("key Alpha2");
 		Assert.Equal("Gun", Current);
 		Assert.Equal("Icon_Gun", Get<RawImage>("WeaponIcon").texture.name);
+		Run("wait 0.6", "key Mouse0", "wait 0.02", "key R", "key Alpha1");
+		Assert.Equal("Gun", Current);
 	}
 
 	[Fact]

@@ -128,6 +128,12 @@ public class StageFlowTests : GameTest
 
 		Time.timeScale = 1;
 		LoadStage(3);
+		Weapon(0).currentBullets = 1;
+		Run("wait 0.6", "key Mouse0", "wait 1.1");
+		Assert.Equal(0, Get<DaeshSoilder>("Enemy_1_1").Health);
+		Assert.False(Find("LoseWindow").activeSelf);
+
+		LoadStage(3);
 		Find("EscortSoldier").SendMessage("GetDamage", 500);
 		Run("wait 1.1");
 		Assert.True(Find("LoseWindow").activeSelf);
