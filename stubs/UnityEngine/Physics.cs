@@ -260,6 +260,12 @@ namespace UnityEngine
 				rb.transform.position = from + step;
 				paths[rb] = (from, from + step);
 			}
+			bool Crossed(Component mover, Collider target)
+			{
+				if (!paths.TryGetValue(mover, out var path) || (path.Item2 - path.Item1).magnitude == 0) return false;
+				target.Box(out Vector3 min, out Vector3 max);
+				return Enter(path.Item1, path.Item2 - path.Item1, min, max, out float t, out Vector3 _) && t <= (path.Item2 - path.Item1).magnitude;
+			}
 			List<Collider> all = Colliders();
 			var now = new HashSet<(Collider, Collider)>();
 			var enters = new List<(Collider, Collider)>();
@@ -273,12 +279,7 @@ namespace UnityEngine
 					Component other = Body(b);
 					if (other == body || (other != null && a.order > b.order)) continue;
 					bool overlap = Overlap(a, b);
-					bool crossed = false;
-					if (!overlap && paths.TryGetValue(body, out var path) && (path.Item2 - path.Item1).magnitude > 0)
-					{
-						b.Box(out Vector3 bmin, out Vector3 bmax);
-						crossed = Enter(path.Item1, path.Item2 - path.Item1, bmin, bmax, out float t, out Vector3 _) && t <= (path.Item2 - path.Item1).magnitude;
-					}
+					bool crossed = !overlap && (Crossed(body, b) || (other != null && Crossed(other, a)));
 					if (overlap) now.Add((a, b));
 					if ((overlap && !touching.Contains((a, b))) || crossed) enters.Add((a, b));
 				}
