@@ -422,7 +422,7 @@ public class StageScene
 	/// and the player's place beyond the wall.</summary>
 	public Step NewStep(int number, float z)
 	{
-		Step s = new Step { Number = number };
+		Step s = new Step { StepNumber = number };
 		s.EnemyGroup = Build.Inactive("EnemyGroup_" + number, World);
 		s.BlockWall = Box("Wall_" + number, World, new Vector3(0, 3, z), new Vector3(120, 6, 1));
 		s.BlockWall.tag = "Concret";
@@ -439,7 +439,7 @@ public class StageScene
 
 	public class Step
 	{
-		public int Number;
+		public int StepNumber;
 		public GameObject EnemyGroup, SoildersGroup, BlockWall;
 		public Renderer Flag;
 		public Transform PlayerPos;
@@ -496,7 +496,6 @@ public class StageScene
 		foreach (FieldInfo f in type.GetFields())
 		{
 			object v = source.GetType().GetField(f.Name)?.GetValue(source) ?? source.GetType().GetProperty(f.Name)?.GetValue(source);
-			if (f.Name == "StepNumber" && source is Step st) v = st.Number;
 			if (v != null) f.SetValue(value, v);
 		}
 		return value;

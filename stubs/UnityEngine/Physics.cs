@@ -267,16 +267,18 @@ namespace UnityEngine
 				return Enter(path.Item1, path.Item2 - path.Item1, min, max, out float t, out Vector3 _) && t <= (path.Item2 - path.Item1).magnitude;
 			}
 			List<Collider> all = Colliders();
+			var bodies = new Dictionary<Collider, Component>();
+			foreach (Collider c in all) bodies[c] = Body(c);
 			var now = new HashSet<(Collider, Collider)>();
 			var enters = new List<(Collider, Collider)>();
 			foreach (Collider a in all)
 			{
-				Component body = Body(a);
+				Component body = bodies[a];
 				if (body == null) continue;
 				foreach (Collider b in all)
 				{
 					if (a == b || (!a.isTrigger && !b.isTrigger)) continue;
-					Component other = Body(b);
+					Component other = bodies[b];
 					if (other == body || (other != null && a.order > b.order)) continue;
 					bool overlap = Overlap(a, b);
 					bool crossed = !overlap && (Crossed(body, b) || (other != null && Crossed(other, a)));
