@@ -264,7 +264,7 @@ namespace UnityEngine
 			{
 				if (!paths.TryGetValue(mover, out var path) || (path.Item2 - path.Item1).magnitude == 0) return false;
 				target.Box(out Vector3 min, out Vector3 max);
-				return Enter(path.Item1, path.Item2 - path.Item1, min, max, out float t, out Vector3 _) && t <= (path.Item2 - path.Item1).magnitude;
+				return Enter(path.Item1, path.Item2 - path.Item1, min, max, out float t, out Vector3 _) && t <= 1;
 			}
 			List<Collider> all = Colliders();
 			var bodies = new Dictionary<Collider, Component>();
