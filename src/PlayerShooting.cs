@@ -522,6 +522,10 @@ public class PlayerShooting : MonoBehaviour
                 PlayerCamera.GetComponent<Camera>().fieldOfView = ZoomingOptions.ZoomDistance;
                 ZoomingOptions.ScopeZoom.gameObject.SetActive(true);
                 GUIPointer.gameObject.SetActive(false);                               
+                for(int H=0;H< ZoomingOptions.HideTheseObjects.Length;H++)
+                {
+                    ZoomingOptions.HideTheseObjects[H].GetComponent<Renderer>().enabled = false;
+                }
             }                        
         }
         // Runs every frame while zoom is held, keeping the character animation stopped.
