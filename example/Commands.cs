@@ -100,7 +100,7 @@ public static class Commands
 		foreach (Component c in Host.Components(g))
 		{
 			List<string> parts = new List<string>();
-			if (c is Renderer r) parts.Add("enabled=" + r.enabled + " texture=" + Tex(r.material.mainTexture) + " offset=" + r.material.mainTextureOffset);
+			if (c is Renderer r) parts.Add("enabled=" + r.enabled + string.Concat(r.materials.Select(m => " texture=" + Tex(m.mainTexture) + " offset=" + m.mainTextureOffset)));
 			else if (c is Camera cam) parts.Add("fieldOfView=" + cam.fieldOfView);
 			else if (c is AudioSource a) parts.Add("clip=" + (a.clip == null ? "none" : a.clip.name) + " isPlaying=" + a.isPlaying + " loop=" + a.loop);
 			else if (c is CharacterController cc) parts.Add("height=" + cc.height + " isGrounded=" + cc.isGrounded + " enabled=" + cc.enabled);
