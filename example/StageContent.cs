@@ -38,6 +38,8 @@ public static class StageContent
 		sea.AddComponent<MeshRenderer>().materials = new[] { new Material { mainTexture = Build.Tex("Sand") }, new Material { mainTexture = Build.Tex("Water") } };
 		sea.AddComponent<Sea_animation>().MaterialIndex = 1;
 		StageScene.Box("Tower", s.World, new Vector3(-20, 7.5f, 5), new Vector3(4, 15, 4)).tag = "Concret";
+		// Steps up to the tower's top from its north side, each 0.75 higher: a jump clears them.
+		for (int k = 1; k <= 20; k++) StageScene.Box("TowerStep_" + k, s.World, new Vector3(-20, 0.375f * k, k - 17.5f), new Vector3(4, 0.75f * k, 1)).tag = "Concret";
 		StageScene.Box("hull", s.World, new Vector3(14, 1, 14), new Vector3(3, 2, 4)).tag = "Metal";
 		s.Wire<Stage_1_Manager>(new[] { one, two, three });
 	}
@@ -79,8 +81,8 @@ public static class StageContent
 		s.Soldier("Enemy_2_1", two.EnemyGroup.transform, new Vector3(4, 0, 34), 180);
 		ArmySoilder escort = s.Ally("EscortSoldier", s.World, new Vector3(-3, 0, -2), 0);
 		Transform place = s.Place("EscortPlace", s.World, new Vector3(-8, 0, 36)).transform;
-		s.Event("NewPointTrigger", new Vector3(0, 1, 25), "ReachedToNewPoint", "activesupportteam");
-		s.Event("LastBuildTrigger", new Vector3(-8, 1, 36), "SoliderRechedToLastBuild", "");
+		s.Event("NewPointTrigger", new Vector3(0, 0.25f, 25), "ReachedToNewPoint", "activesupportteam");
+		s.Event("LastBuildTrigger", new Vector3(-8, 0.25f, 36), "SoliderRechedToLastBuild", "");
 		Stage_3_Manager m = s.Wire<Stage_3_Manager>(new[] { one, two }, new StageScene.Order { Step = 2, Soilder = escort, TargetPlace = place });
 		m.Soilder = escort;
 		m.ShowMessage = Build.Text("Message", s.Canvas, "Cover the soldier to the building").gameObject;
@@ -100,7 +102,7 @@ public static class StageContent
 		GameObject team = Build.Inactive("SupportTeam", s.World);
 		ArmySoilder a1 = s.Ally("Ally_1", team.transform, new Vector3(-2, 0, -3), 0);
 		ArmySoilder a2 = s.Ally("Ally_2", team.transform, new Vector3(2, 0, -3), 0);
-		s.Event("SupportTrigger", new Vector3(0, 1, 5), "ActiveSupportTeam", "");
+		s.Event("SupportTrigger", new Vector3(0, 0.25f, 5), "ActiveSupportTeam", "");
 		T m = s.Wire<T>(new[] { one, two },
 			new StageScene.Order { Step = 1, Soilder = a1, TargetPlace = s.Place("Place_1", s.World, new Vector3(-3, 0, 9)).transform },
 			new StageScene.Order { Step = 1, Soilder = a2, TargetPlace = s.Place("Place_2", s.World, new Vector3(3, 0, 9)).transform });
@@ -114,6 +116,7 @@ public static class StageContent
 		s.Soldier("Enemy_1_2", one.EnemyGroup.transform, new Vector3(4, 0, 16), 180);
 		s.Tank("Tank", two.EnemyGroup.transform, new Vector3(0, 0, 33), 180, StageScene.Box("TankWall", s.World, new Vector3(20, 3, 36), new Vector3(1, 6, 8)));
 		s.Soldier("Enemy_2_2", two.EnemyGroup.transform, new Vector3(-6, 0, 34), 180);
+		Pickup<GetWeapon>(s, "RPGPickup", 0, 10).WeaponNumber = 3;
 	});
 
 	public static void Stage5(bool touch) => SupportStage<Stage_5_Manager>(5, touch, (s, one, two) =>

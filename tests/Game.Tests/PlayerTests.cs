@@ -52,13 +52,16 @@ public class PlayerTests : GameTest
 	public void P2_AFallOfMoreThanTenUnitsHurtsOnLanding()
 	{
 		LoadStage(1);
-		Teleport(-18.6f, 16.2f, 5);
-		Run("axis Horizontal 1", "key Space", "wait 1");
-		Assert.True(Player.position.y < 15);
-		Assert.Equal(1000, PlayerHealth.instance.Health);
-		Run("wait 1.5");
-		Assert.Equal(1.2f, Player.position.y, 1);
-		Assert.InRange(PlayerHealth.instance.Health, 600, 720);
+		Teleport(-20, 1.2f, -18.5f);
+		Run("hold Space", "axis Vertical 1", "wait 14");
+		Assert.True(Player.position.y > 16);
+		for (int frame = 0; frame < 200 && Player.position.z < 7; frame++) Host.RunFrame();
+		int top = PlayerHealth.instance.Health;
+		Run("wait 0.8");
+		Assert.True(Player.position.y < 10);
+		Assert.InRange(PlayerHealth.instance.Health, top - 20, top);
+		Run("wait 0.5");
+		Assert.InRange(top - PlayerHealth.instance.Health, 320, 360);
 	}
 
 	[Fact]
@@ -161,9 +164,12 @@ public class PlayerTests : GameTest
 		Assert.False(Find("Pointer").activeSelf);
 		Assert.Equal(15, Camera.fieldOfView);
 		Assert.Equal(1280, Get<GUITexture>("SniperScope").pixelInset.width);
+		Renderer model = Weapon(2).transform.GetChild(0).GetComponent<Renderer>();
+		Assert.False(model.enabled);
 		Run("release Mouse1", "wait 0.02");
 		Assert.False(Find("SniperScope").activeSelf);
 		Assert.Equal(60, Camera.fieldOfView);
+		Assert.True(model.enabled);
 	}
 
 	[Fact]

@@ -145,6 +145,8 @@ public class StageFlowTests : GameTest
 		Run("wait 2.1");
 		Assert.True(PlayerShooting.instance.StopShooting);
 		Assert.True(Get<Animation>("Message").isPlaying);
+		Run("wait 4");
+		Assert.True(PlayerShooting.instance.StopShooting);
 		Teleport(0, 1.2f, 25);
 		Assert.False(PlayerShooting.instance.StopShooting);
 		Assert.Equal("EscortPlace", Get<ArmySoilder>("EscortSoldier").PlaceTarget.name);
@@ -164,6 +166,7 @@ public class StageFlowTests : GameTest
 		for (int stage = 4; stage <= 7; stage++)
 		{
 			LoadStage(stage);
+			Run("wait 4");
 			Assert.False(Find("SupportTeam").activeSelf);
 			Teleport(0, 1.2f, 5);
 			Assert.True(Find("SupportTeam").activeSelf);
@@ -173,6 +176,13 @@ public class StageFlowTests : GameTest
 			Run("wait 2.1");
 			Assert.Contains("stage " + stage + " save game", Host.Log);
 			Assert.Equal("2", Save.Split('|')[stage - 1].Split(';')[0]);
+			if (stage == 4)
+			{
+				Teleport(0, 1.2f, 10);
+				Assert.Equal("RPG", PlayerShooting.instance.CurrentWeapon.name);
+				Run("wait 0.6", "key Mouse0", "wait 2.5", "key Mouse0", "wait 1");
+				Assert.True(Get<TankManager>("Tank").Stop);
+			}
 			ClearGroup(2);
 			Run("wait 10.1");
 			Assert.True(Find("WinWindow").activeSelf);
