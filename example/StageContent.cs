@@ -81,8 +81,8 @@ public static class StageContent
 		s.Soldier("Enemy_2_1", two.EnemyGroup.transform, new Vector3(4, 0, 34), 180);
 		ArmySoilder escort = s.Ally("EscortSoldier", s.World, new Vector3(-3, 0, -2), 0);
 		Transform place = s.Place("EscortPlace", s.World, new Vector3(-8, 0, 36)).transform;
-		s.Event("NewPointTrigger", new Vector3(0, 0.25f, 25), "ReachedToNewPoint", "activesupportteam");
-		s.Event("LastBuildTrigger", new Vector3(-8, 0.25f, 36), "SoliderRechedToLastBuild", "");
+		s.Event("NewPointTrigger", new Vector3(0, 0, 25), "ReachedToNewPoint", "activesupportteam");
+		s.Event("LastBuildTrigger", new Vector3(-8, 0, 36), "SoliderRechedToLastBuild", "");
 		Stage_3_Manager m = s.Wire<Stage_3_Manager>(new[] { one, two }, new StageScene.Order { Step = 2, Soilder = escort, TargetPlace = place });
 		m.Soilder = escort;
 		m.ShowMessage = Build.Text("Message", s.Canvas, "Cover the soldier to the building").gameObject;
@@ -102,7 +102,7 @@ public static class StageContent
 		GameObject team = Build.Inactive("SupportTeam", s.World);
 		ArmySoilder a1 = s.Ally("Ally_1", team.transform, new Vector3(-2, 0, -3), 0);
 		ArmySoilder a2 = s.Ally("Ally_2", team.transform, new Vector3(2, 0, -3), 0);
-		s.Event("SupportTrigger", new Vector3(0, 0.25f, 5), "ActiveSupportTeam", "");
+		s.Event("SupportTrigger", new Vector3(0, 0, 5), "ActiveSupportTeam", "");
 		T m = s.Wire<T>(new[] { one, two },
 			new StageScene.Order { Step = 1, Soilder = a1, TargetPlace = s.Place("Place_1", s.World, new Vector3(-3, 0, 9)).transform },
 			new StageScene.Order { Step = 1, Soilder = a2, TargetPlace = s.Place("Place_2", s.World, new Vector3(3, 0, 9)).transform });

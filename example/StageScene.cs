@@ -409,11 +409,11 @@ public class StageScene
 		return g;
 	}
 
-	/// <summary>An event volume: a flat box on the floor, under the line of fire, that a walker
-	/// still enters.</summary>
+	/// <summary>An event volume: a flat box lying on the floor at position, under the line of
+	/// fire, that a walker still enters.</summary>
 	public EventCollider Event(string name, Vector3 position, string function, string command)
 	{
-		EventCollider e = Trigger(name, position, new Vector3(6, 0.5f, 2)).AddComponent<EventCollider>();
+		EventCollider e = Trigger(name, position + new Vector3(0, 0.25f, 0), new Vector3(6, 0.5f, 2)).AddComponent<EventCollider>();
 		e.ReceiverObject = StageManager;
 		e.Callfunction = function;
 		e.Command = command;
