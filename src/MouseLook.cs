@@ -81,10 +81,9 @@ public class MouseLook : MonoBehaviour {
 				Target.localEulerAngles = new Vector3(0, rotationX, 0);
 			}
 			else if (axes == RotationAxes.MouseX) {
-				// This mode reads the vertical mouse axis.
-				rotationX += Input.GetAxis("Mouse Y") * sensitivityX;
+				rotationX += Input.GetAxis("Mouse X") * sensitivityX;
 				if (LimitX) rotationX = Mathf.Clamp (rotationX, minimumX, maximumX);
-				transform.localEulerAngles = new Vector3(0, -rotationX, 0);
+				transform.localEulerAngles = new Vector3(0, rotationX, 0);
 			}
 			else if (axes == RotationAxes.MouseY) {
 				rotationY += Input.GetAxis("Mouse Y") * sensitivityY;

@@ -29,7 +29,7 @@ public class PlayerHealth : MonoBehaviour {
 		// Integer division: 100 health shows 10, 95 shows 9.
 		int convert_health = Health*10/100;
 		GUI_Health.text = convert_health.ToString();
-		Blood_Screen_Effect(convert_health);
+		Blood_Screen_Effect(Health*100f/starting_health);
 	}
 	public void GetDamage(int damage)
 	{
@@ -42,19 +42,17 @@ public class PlayerHealth : MonoBehaviour {
 			Health = 0;
 			PlayerDied();
 		}
-		// Evaluated as an integer before the float conversion, so 5 health gives 0 and the 0-to-1
-		// rounding up never applies.
-		float convert_health = Health*10/100;
+		// A tenth of health as a float, so 5 health gives 0.5 and is rounded up to 1.
+		float convert_health = Health*10/100f;
 		if (convert_health > 0 && convert_health < 1) convert_health = 1;
 		else convert_health = (float)Mathf.Round(convert_health);
 		GUI_Health.text = convert_health.ToString();
-		Blood_Screen_Effect(convert_health);
+		Blood_Screen_Effect(Health*100f/starting_health);
 	}
 	void Blood_Screen_Effect(float value)
 	{
-		// Thresholds range up to 50 while the shown value is a tenth of health, so at 100 health
-		// (value 10) the overlay sits at 0.6 alpha. At 0 no branch matches and the previous tint
-		// stays.
+		// value is health as a percentage of the starting health. At 0 no branch matches and the
+		// previous tint stays.
 		if (value > 50f) BloodScreenEffect.GetComponent<RawImage>().color = new Vector4(1, 1, 1, 0);
 		else if (value <= 50f && value > 45f) BloodScreenEffect.GetComponent<RawImage>().color = new Vector4(1, 1, 1, 0.1f);
 		else if (value <= 45f && value > 35f) BloodScreenEffect.GetComponent<RawImage>().color = new Vector4(1, 1, 1, 0.2f);
@@ -81,6 +79,6 @@ public class PlayerHealth : MonoBehaviour {
 		Health = starting_health;
 		int convert_health = Health*10/100;
 		GUI_Health.text = convert_health.ToString();
-		Blood_Screen_Effect(convert_health);
+		Blood_Screen_Effect(Health*100f/starting_health);
 	}
 }

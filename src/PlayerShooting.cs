@@ -158,8 +158,8 @@ public class PlayerShooting : MonoBehaviour
     }
 
     /// <summary>
-    /// Scroll and number keys treat weaponIndex as a slot number, the child index under Weapons.
-    /// The on-screen buttons in OnButtonUp treat it as a position in WeaponAllowToUse instead.
+    /// weaponIndex is a slot number, the child index under Weapons. The on-screen buttons in
+    /// OnButtonUp step through its position in WeaponAllowToUse and store the slot back.
     /// </summary>
     private void SwitchWeaponPCButtons()
     {
@@ -289,25 +289,27 @@ public class PlayerShooting : MonoBehaviour
             }
             else if (ButtonName == "SButton_PreviousWeapon" && Reloading == false)
             {
+                // The slot's position in WeaponAllowToUse is stepped back. For example, with
+                // allowed {0,2,4} and slot 0, "previous" wraps to position 2 and switches to slot 4.
+                weaponIndex = System.Array.IndexOf(WeaponAllowToUse, weaponIndex);
                 weaponIndex--;
                 if (weaponIndex < 0)
                 {
-                    // Here weaponIndex is a position in WeaponAllowToUse. For example, with
-                    // allowed {0,2,4} and weaponIndex 0, "previous" wraps to position 2 and
-                    // switches to slot 4.
                     weaponIndex = (WeaponAllowToUse.Length - 1);
                 }
-                // The switch is skipped while reloading, but weaponIndex has already moved.
                 SwitchToTheWeapon(WeaponAllowToUse[weaponIndex]);
+                weaponIndex = WeaponAllowToUse[weaponIndex];
             }
             else if (ButtonName == "SButton_NextWeapon" && Reloading == false)
             {
+                weaponIndex = System.Array.IndexOf(WeaponAllowToUse, weaponIndex);
                 weaponIndex++;
                 if (weaponIndex > (WeaponAllowToUse.Length - 1))
                 {
                     weaponIndex = 0;
                 }
                 SwitchToTheWeapon(WeaponAllowToUse[weaponIndex]);
+                weaponIndex = WeaponAllowToUse[weaponIndex];
             }
         }
     }
@@ -319,7 +321,8 @@ public class PlayerShooting : MonoBehaviour
         if (Stop == false && PlayerHealth.instance.PlayerAlive == true)
         {
             if (!PlayerMovemenet.instance.ActiveJoystickControl) PCControllersButtons();
-            SwitchWeaponPCButtons();
+            // Switching is refused while reloading, so the keys and scroll leave weaponIndex alone.
+            if (Reloading == false) SwitchWeaponPCButtons();
             // Reload button
             if (ButtonReloading == true && Reloading == false && SwitchingWeapon == false)
             {
@@ -429,9 +432,9 @@ public class PlayerShooting : MonoBehaviour
             // A newly granted weapon is switched to with a full magazine.
             Weapons.GetChild(weaponNumber).GetComponent<WeaponDetails>().CurrentBulletToMaxCount();
             SwitchToTheWeapon(weaponNumber);
-            // Points weaponIndex at the new entry's position so the on-screen next/previous
-            // buttons continue from it.
-            weaponIndex = (WeaponAllowToUse.Length - 1);
+            // weaponIndex follows the slot now held: the new one, unless a reload refused the
+            // switch.
+            weaponIndex = oldWeaponNumber;
         }
     }
 

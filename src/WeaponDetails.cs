@@ -138,9 +138,9 @@ public class WeaponDetails : MonoBehaviour
 
 	void Update()
 	{
-		// Pushing every frame overrides whatever weapon was last shown, so it stays on only for
-		// always-active weapons such as the knife.
-		if(AlwaysSendSettingsAnimations)
+		// Pushes every frame only while this weapon is the one shown, so an always-active weapon
+		// such as the knife does not override another weapon's settings.
+		if(AlwaysSendSettingsAnimations && PlayerShooting.instance.CurrentWeapon == transform)
 		{
 			SendAnimationsSettings();
 		}

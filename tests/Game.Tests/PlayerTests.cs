@@ -74,6 +74,9 @@ public class PlayerTests : GameTest
 		Assert.True(Find("Character").transform.localPosition.x > 0);
 		Run("axis Mouse Y -30", "wait 0.02");
 		Assert.Equal(60, Find("HeadCamera").transform.localEulerAngles.x, 1);
+		MouseLook.instance.axes = MouseLook.RotationAxes.MouseX;
+		Run("axis Mouse X 2", "wait 0.02");
+		Assert.Equal(20, Find("HeadCamera").transform.localEulerAngles.y, 1);
 	}
 
 	[Fact]
@@ -93,6 +96,13 @@ public class PlayerTests : GameTest
 		Assert.Equal("70", Text("Health"));
 		Assert.Equal(0, Count("MedicalPickup"));
 		Assert.True(Sounding("Pickup"));
+
+		Host.LoadScene("Stage_1");
+		Get<PlayerHealth>("Player").Health = 100;
+		Host.RunFrame();
+		Assert.Equal(0, Get<RawImage>("BloodScreenEffect").color.a);
+		Find("Player").SendMessage("GetDamage", 60);
+		Assert.Equal(0.2f, Get<RawImage>("BloodScreenEffect").color.a);
 	}
 
 	[Fact]
@@ -252,6 +262,8 @@ public class PlayerTests : GameTest
 		Assert.Equal("Icon_Gun", Get<RawImage>("WeaponIcon").texture.name);
 		Run("wait 0.6", "key Mouse0", "wait 0.02", "key R", "key Alpha1");
 		Assert.Equal("Gun", Current);
+		Run("wait 2.5", "axis Mouse ScrollWheel 1", "wait 0.02");
+		Assert.Equal("knife", Current);
 	}
 
 	[Fact]
@@ -268,6 +280,9 @@ public class PlayerTests : GameTest
 		Teleport(-8, 1.2f, 10);
 		Assert.Equal(new[] { 0, 1, 5, 2, 4 }, PlayerShooting.instance.WeaponAllowToUse);
 		Assert.Equal("Sniper", Current);
+		PlayerShooting.instance.IncreaseBulletsCount(3, 1, 0);
+		Assert.Equal(4, Weapon(3).ShootingOptions.BulletsStores);
+		Assert.Equal("5/2", Text("Bullets"));
 	}
 
 	[Fact]
@@ -309,5 +324,7 @@ public class PlayerTests : GameTest
 		Assert.Equal("Gun", Current);
 		Run("touch 784 476 Began", "wait 0.02", "touch 784 476 Ended", "wait 0.6");
 		Assert.Equal("MachineGun", Current);
+		Run("key Alpha6", "wait 0.6", "touch 784 476 Began", "wait 0.02", "touch 784 476 Ended", "wait 0.6");
+		Assert.Equal("Gun", Current);
 	}
 }
