@@ -141,6 +141,7 @@ public class ArmySoilder : MonoBehaviour {
 				// Reloading ends after the 4 s timer, or sooner through the "finish" animation
 				// event.
 				if(Time.time>ReladingTimer && reloading_progress){
+					reloading_progress=false;
 					StartReloading=false;
 				}
 				if(!reloading_progress){
@@ -283,8 +284,11 @@ public class ArmySoilder : MonoBehaviour {
 	private void ChoseRandomNearEnemy(){
 		float distance=0;
 		for(int i=0; i<GroupEnemyTarget.childCount; i++){
-			// Distance 0 marks the start of the search, so the first child always wins at first.
-			// Dead enemies are not skipped.
+			// Distance 0 marks the start of the search, so the first living child wins at first.
+			// Dead enemies are skipped.
+			if(GroupEnemyTarget.GetChild(i).GetComponent<DaeshSoilder>() && GroupEnemyTarget.GetChild(i).GetComponent<DaeshSoilder>().Health<=0){
+				continue;
+			}
 			if(distance==0 || Mathf.Abs(Vector3.Distance(transform.position, GroupEnemyTarget.GetChild(i).transform.position))<distance){
 			   distance=Vector3.Distance(transform.position, GroupEnemyTarget.GetChild(i).transform.position);
 			   EnemyTarget=GroupEnemyTarget.GetChild(i);

@@ -94,8 +94,7 @@ public class BackgroundSoundManager : MonoBehaviour
 	/// </summary>
 	void Update()
 	{
-		// Random volume replaces MaxValume with its own roll, so each play can only be as loud as
-		// the last. Example: 1.0 rolls 0.6, then the next roll is within 0.1–0.6.
+		// Random volume rolls anew within 0.1–MaxValume for each play; MaxValume itself is kept.
 		for(int i = 0; i < Sounds.Length; i++)
 		{
 
@@ -104,11 +103,12 @@ public class BackgroundSoundManager : MonoBehaviour
 			if(Time.time >= Sounds[i].PlayAtTime)
 			{
 				//calculate random value
+				float valume = Sounds[i].MaxValume;
 				if(Sounds[i].RandomValume)
-					Sounds[i].MaxValume = Random.Range(0.1f, Sounds[i].MaxValume);
+					valume = Random.Range(0.1f, Sounds[i].MaxValume);
 
 				//send this sound to sound manager
-				SoundManager.instance.CreateNewSound(transform.position, Sounds[i].Sound, Sounds[i].MaxValume, false, true, 0);
+				SoundManager.instance.CreateNewSound(transform.position, Sounds[i].Sound, valume, false, true, 0);
 
 				//calculate random times
 				if(Sounds[i].RandomTime)

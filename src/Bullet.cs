@@ -85,7 +85,7 @@ public class Bullet : MonoBehaviour
 			{
 				// With no Explosion assigned this relies on PlayerShooting.instance existing, even
 				// for enemy bullets.
-				PlayerShooting.instance.CreateABulletEffect(other.tag, transform.position, Quaternion.LookRotation(transform.position, Vector3.up));
+				PlayerShooting.instance.CreateABulletEffect(other.tag, transform.position, Quaternion.LookRotation(transform.forward, Vector3.up));
 			}
 
 			//always destroy the bullet anyway

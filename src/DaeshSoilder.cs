@@ -52,9 +52,9 @@ public class DaeshSoilder : MonoBehaviour
 	private CharacterController controller ;
 	/// <summary>
 	/// x is the collider height while crouching and y is the collider centre height, so crouching
-	/// halves the default 2.2 down to 1.1.
+	/// halves the default 2.2 down to 1.1, centred at 0.55.
 	/// </summary>
-	private Vector2 CrouchControllerHeight = new Vector2( 2.2f, 1.1f ) ;
+	private Vector2 CrouchControllerHeight = new Vector2( 1.1f, 0.55f ) ;
 	private Vector2 CurrentCrouchControllerHeight ;
 
 	private float ReladingTimer ;
@@ -190,7 +190,7 @@ public class DaeshSoilder : MonoBehaviour
 	/// <summary>
 	/// Each trigger is sent once per change of name. The crouch names shrink both colliders.
 	/// "shoot" and "reload" leave the current crouch state alone, and any other name restores
-	/// standing height, but only when UseWeapon is null.
+	/// standing height. Colliders change only when UseWeapon is null.
 	/// </summary>
 	private void ChangeAnimation( string name )
 	{
@@ -204,11 +204,14 @@ public class DaeshSoilder : MonoBehaviour
 			{
 				Crouch = true ;
 
-				controller.height = CrouchControllerHeight.x ;
-				GetComponent<CapsuleCollider>().height = CrouchControllerHeight.x ;
+				if( UseWeapon == null )
+				{
+					controller.height = CrouchControllerHeight.x ;
+					GetComponent<CapsuleCollider>().height = CrouchControllerHeight.x ;
 
-				controller.center = new Vector3( controller.center.x, CrouchControllerHeight.y, controller.center.z ) ;
-				GetComponent<CapsuleCollider>().center = controller.center ;
+					controller.center = new Vector3( controller.center.x, CrouchControllerHeight.y, controller.center.z ) ;
+					GetComponent<CapsuleCollider>().center = controller.center ;
+				}
 			}
 			else if( name != "shoot" && name != "reload" )
 			{
@@ -518,7 +521,7 @@ public class DaeshSoilder : MonoBehaviour
 			ChangeAnimation( "die_ff" ) ;
 
 			if( GetComponent<CharacterController>() )
-				controller.enabled = false ;
+				GetComponent<CharacterController>().enabled = false ;
 
 			if( GetComponent<CapsuleCollider>() )
 				GetComponent<CapsuleCollider>().enabled = false ;

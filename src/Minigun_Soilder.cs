@@ -87,9 +87,9 @@ public class Minigun_Soilder : MonoBehaviour
 			GetComponent<AudioSource>().Play() ;
 		}
 
-		// When the player dies, minigun_shooting is set so the next frame's check plays the end
-		// clip after the loop is stopped.
-		if( PlayerHealth.instance.PlayerAlive == false && GetComponent<AudioSource>().isPlaying == true )
+		// When the player dies during the firing loop, minigun_shooting is set so the next frame's
+		// check plays the end clip after the loop is stopped.
+		if( PlayerHealth.instance.PlayerAlive == false && GetComponent<AudioSource>().isPlaying == true && GetComponent<AudioSource>().clip == Sounds.Shooting )
 		{
 			StartShooting = false ;
 			minigun_shooting = true ;

@@ -123,16 +123,18 @@ public class Stage_1_Manager : MonoBehaviour
 					
 					//count enemies in the group
 				KilledEnemiesCount = 0;
-					// EnemyGroup has to be set for the current step; the null check above does not
-					// protect this line.
+				// A step without an EnemyGroup keeps the counter and the current group as they were.
+				if(LevelSteps[i].EnemyGroup != null)
+				{
 					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
 					
 					
-				//save it to the current group activated to interact with it until it dead
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				// Each direct child counts as one enemy, so non-enemy children would block
-				// completion.
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+					//save it to the current group activated to interact with it until it dead
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					// Each direct child counts as one enemy, so non-enemy children would block
+					// completion.
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 				
 				//fix the player position using Prev pos
 				if(i > 0)
@@ -244,13 +246,13 @@ public class Stage_1_Manager : MonoBehaviour
 	/// </summary>
 	private void LoadNextStep()
 	{
-		// EnemyGroup is used without a null check.
 		for(int i = 0; i < LevelSteps.Length; i++)
 		{
 			if(LevelSteps[i].StepNumber == StagesManager.instance.StageCurrentStep)
 			{
 				//enable the enemy group and the soilders
-				LevelSteps[i].EnemyGroup.SetActive(true);
+				if(LevelSteps[i].EnemyGroup != null)
+					LevelSteps[i].EnemyGroup.SetActive(true);
 				// Support soldiers and the block wall are optional per step.
 				if(LevelSteps[i].SoildersGroup != null)
 					LevelSteps[i].SoildersGroup.SetActive(true);
@@ -266,13 +268,16 @@ public class Stage_1_Manager : MonoBehaviour
 					
 				//count enemies in the group
 				KilledEnemiesCount = 0;
+				if(LevelSteps[i].EnemyGroup != null)
+				{
 					// The counter starts at killed / total.
 					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
 					
 					//save it to the current group activated to interact with it until it dead
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				// The countdown is taken from the child count at load time.
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					// The countdown is taken from the child count at load time.
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 				
 				
 			}
@@ -291,12 +296,12 @@ public class Stage_1_Manager : MonoBehaviour
 	{
 		// Called by name, presumably via SendMessage; every kill must be reported exactly once.
 		CurrentMembersInTheGroup --;
-		// The display below shows killed / remaining, not killed / total as at load. Example: 3
-		// enemies, one killed, shows "1 / 2".
+		// The display below shows killed / total as at load. Example: 3 enemies, one killed,
+		// shows "1 / 3".
 		KilledEnemiesCount ++;
 		
 		//count enemies in the group
-		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + CurrentMembersInTheGroup.ToString();
+		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + (KilledEnemiesCount + CurrentMembersInTheGroup).ToString();
 		
 		//no enemy left in the group. Move to next step
 		if(CurrentMembersInTheGroup == 0 && PlayerHealth.instance.PlayerAlive == true)

@@ -184,9 +184,8 @@ public class Stage_2_Manager : MonoBehaviour
 						//allow soilders to perform actions
 						for(int i4 = 0; i4 < SupportSoildersSteps[sst].SupportSoilders.Length; i4++)
 						{
-							// This throws if the soldier lacks ArmySoilder or the step has no
-							// EnemyGroup.
-							SupportSoildersSteps[sst].SupportSoilders[i4].Soilder.GetComponent<ArmySoilder>().MoveAndDoAction(SupportSoildersSteps[sst].SupportSoilders[i4].TargetPlace, SupportSoildersSteps[sst].SupportSoilders[i4].Attacking, LevelSteps[i].EnemyGroup.transform);
+							// This throws if the soldier lacks ArmySoilder.
+							SupportSoildersSteps[sst].SupportSoilders[i4].Soilder.GetComponent<ArmySoilder>().MoveAndDoAction(SupportSoildersSteps[sst].SupportSoilders[i4].TargetPlace, SupportSoildersSteps[sst].SupportSoilders[i4].Attacking, LevelSteps[i].EnemyGroup != null ? LevelSteps[i].EnemyGroup.transform : null);
 						}
 					}
 				}
@@ -227,8 +226,8 @@ public class Stage_2_Manager : MonoBehaviour
 
 				//count enemies in the group
 				KilledEnemiesCount = 0;
-					// EnemyGroup has to be set for the current step; it is used outside the null
-					// check.
+				// A step without an EnemyGroup keeps the counter and the current group as they were.
+				if(LevelSteps[i].EnemyGroup != null)
 					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
 
 				
@@ -242,9 +241,12 @@ public class Stage_2_Manager : MonoBehaviour
 
 
 				//save it to the current group activated to interact with it until it dead
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				// Each direct child counts as one enemy to kill, whatever component it carries.
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				if(LevelSteps[i].EnemyGroup != null)
+				{
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					// Each direct child counts as one enemy to kill, whatever component it carries.
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 
 				//fix the player position using Prev pos
 				if(i > 0)
@@ -351,8 +353,8 @@ public class Stage_2_Manager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unlike StartLoadingStage, this sets no group targets for enemies and leaves the old support
-	/// group active.
+	/// Like StartLoadingStage, this points the enemies at the step's support group, but it leaves
+	/// the old support group active.
 	/// </summary>
 	private void LoadNextStep()
 	{
@@ -381,25 +383,38 @@ public class Stage_2_Manager : MonoBehaviour
 				//check the current step in support soilders since we need to move soilders group
 				for(int sst = 0; sst < SupportSoildersSteps.Length; sst++)
 				{
-					// Support orders reference this step's EnemyGroup, so it has to be assigned.
+					// Support orders reference this step's EnemyGroup, or none when it is not assigned.
 					if(SupportSoildersSteps[sst].StepNumber == StagesManager.instance.StageCurrentStep)
 					{
 						//allow soilders to perform actions
 						for(int i4 = 0; i4 < SupportSoildersSteps[sst].SupportSoilders.Length; i4++)
 						{
 							// This throws if the soldier lacks ArmySoilder.
-							SupportSoildersSteps[sst].SupportSoilders[i4].Soilder.GetComponent<ArmySoilder>().MoveAndDoAction(SupportSoildersSteps[sst].SupportSoilders[i4].TargetPlace, SupportSoildersSteps[sst].SupportSoilders[i4].Attacking, LevelSteps[i].EnemyGroup.transform);
+							SupportSoildersSteps[sst].SupportSoilders[i4].Soilder.GetComponent<ArmySoilder>().MoveAndDoAction(SupportSoildersSteps[sst].SupportSoilders[i4].TargetPlace, SupportSoildersSteps[sst].SupportSoilders[i4].Attacking, LevelSteps[i].EnemyGroup != null ? LevelSteps[i].EnemyGroup.transform : null);
 						}
 					}
 				}
 
 				//count enemies in the group
 				KilledEnemiesCount = 0;
-				// The counter is set before the group is activated.
-				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+				if(LevelSteps[i].EnemyGroup != null)
+				{
+					// The counter is set before the group is activated.
+					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
 
-				//enable the enemy group and the soilders
-				LevelSteps[i].EnemyGroup.SetActive(true);
+					//enable the enemy group and the soilders
+					LevelSteps[i].EnemyGroup.SetActive(true);
+
+					//all daesh has a target now!
+					if(LevelSteps[i].SoildersGroup != null)
+					for(int i2 = 0; i2 < LevelSteps[i].EnemyGroup.transform.childCount; i2++)
+					{
+						if(LevelSteps[i].EnemyGroup.transform.GetChild(i2).GetComponent<DaeshSoilder>())
+							LevelSteps[i].EnemyGroup.transform.GetChild(i2).GetComponent<DaeshSoilder>().GroupEnemyTarget = LevelSteps[i].SoildersGroup.transform;
+						else if(LevelSteps[i].EnemyGroup.transform.GetChild(i2).GetComponent<Minigun_Soilder>())
+							LevelSteps[i].EnemyGroup.transform.GetChild(i2).GetComponent<Minigun_Soilder>().GroupTargets = LevelSteps[i].SoildersGroup.transform;
+					}
+				}
 				// The support group is optional.
 				if(LevelSteps[i].SoildersGroup != null)
 					LevelSteps[i].SoildersGroup.SetActive(true);
@@ -416,9 +431,12 @@ public class Stage_2_Manager : MonoBehaviour
 
 
 				//save it to the current group activated to interact with it until it dead
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				// The countdown is taken from the child count at load time.
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				if(LevelSteps[i].EnemyGroup != null)
+				{
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					// The countdown is taken from the child count at load time.
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 
 
 			}
@@ -437,11 +455,11 @@ public class Stage_2_Manager : MonoBehaviour
 	{
 		// Every kill must be reported exactly once, or the count never reaches zero.
 		CurrentMembersInTheGroup --;
-		// The display shows killed / remaining.
+		// The display shows killed / total.
 		KilledEnemiesCount ++;
 
 		//count enemies in the group
-		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + CurrentMembersInTheGroup.ToString();
+		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + (KilledEnemiesCount + CurrentMembersInTheGroup).ToString();
 
 		//no enemy left in the group. Move to next step
 		if(CurrentMembersInTheGroup == 0 && PlayerHealth.instance.PlayerAlive == true)

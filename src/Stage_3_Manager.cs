@@ -79,13 +79,15 @@ public class Stage_3_Manager : MonoBehaviour {
 					LevelSteps[i].BlockWall.SetActive (true);
 				}
 
-				// EnemyGroup is only null-checked above, so a step with no EnemyGroup throws here.
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				// A step without an EnemyGroup keeps the current group and the counter as they were.
+				if(LevelSteps[i].EnemyGroup != null){
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
 
-				//reset the numbers of the killed enemies
-				KilledEnemiesCount = 0;
-				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+					//reset the numbers of the killed enemies
+					KilledEnemiesCount = 0;
+					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+				}
 				// The player is placed at the previous step's PlayerPos, so a resumed checkpoint
 				// starts where the cleared step left off; step index 0 never moves the player.
 				if( i > 0 && LevelSteps[i - 1].PlayerPos != null){
@@ -151,8 +153,8 @@ public class Stage_3_Manager : MonoBehaviour {
 		// next step, and a reload starts there.
 		StagesManager.instance.StageCurrentStep ++;
 		StagesManager.instance.SavePoint();
-		// Unlike StartLoadingStage, this neither turns off the previous soldiers nor assigns enemy
-		// targets, nor moves the player.
+		// Unlike StartLoadingStage, this neither turns off the previous soldiers nor moves the
+		// player.
 		LoadNextStep();
 	}
 	void LoadNextStep(){
@@ -170,10 +172,19 @@ public class Stage_3_Manager : MonoBehaviour {
 					ShowMessage.GetComponent<Animation>().Play();
 				}
 				//activate enemies and soilder in this step
-				LevelSteps[i].EnemyGroup.SetActive (true);
-				//reset the numbers of the killed enemies
-				KilledEnemiesCount = 0;
-				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+				if(LevelSteps[i].EnemyGroup != null){
+					LevelSteps[i].EnemyGroup.SetActive (true);
+					for (int d = 0; d < LevelSteps[i].EnemyGroup.transform.childCount; d++) {
+						if(LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<DaeshSoilder>() && LevelSteps[i].SoildersGroup != null){
+							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<DaeshSoilder>().GroupEnemyTarget = LevelSteps[i].SoildersGroup.transform;
+						}else if(LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>() && LevelSteps[i].SoildersGroup != null){
+							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>().GroupTargets = LevelSteps[i].SoildersGroup.transform;
+						}
+					}
+					//reset the numbers of the killed enemies
+					KilledEnemiesCount = 0;
+					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+				}
 
 				if(LevelSteps[i].SoildersGroup != null){
 					LevelSteps[i].SoildersGroup.SetActive (true);
@@ -189,8 +200,10 @@ public class Stage_3_Manager : MonoBehaviour {
 					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1f, true, false, 0f);
 				}
 
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				if(LevelSteps[i].EnemyGroup != null){
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 
 				// Shooting stays blocked until ReachedToNewPoint runs for the new step.
 				PlayerShooting.instance.StopShooting = true;
@@ -240,11 +253,10 @@ public class Stage_3_Manager : MonoBehaviour {
 		PlayerHealth.instance.OpenLoseWindow();
 	}
 	void OneOfEnemyMembersKilled(){
-		// The displayed total shrinks with each kill, so with 5 enemies the first kill shows "1 /
-		// 4" rather than "1 / 5".
+		// The displayed total is the group's size, so with 5 enemies the first kill shows "1 / 5".
 		CurrentMembersInTheGroup --;
 		KilledEnemiesCount ++;
-		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + CurrentMembersInTheGroup.ToString();
+		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + (KilledEnemiesCount + CurrentMembersInTheGroup).ToString();
 		//save data
 		if(CurrentMembersInTheGroup == 0 && PlayerHealth.instance.PlayerAlive){
 			Invoke("SaveGame",2);

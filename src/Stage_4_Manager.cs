@@ -71,12 +71,14 @@ public class Stage_4_Manager : MonoBehaviour {
 					LevelSteps[i].BlockWall.SetActive (true);
 				}
 
-				//reset the numbers of the killed enemies
-				KilledEnemiesCount = 0;
-				// EnemyGroup was only null-checked above; a step without one throws on this line.
-				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				// A step without an EnemyGroup keeps the counter and the current group as they were.
+				if(LevelSteps[i].EnemyGroup != null){
+					//reset the numbers of the killed enemies
+					KilledEnemiesCount = 0;
+					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 
 				// The player spawns at the previous step's PlayerPos, so resuming a checkpoint
 				// starts where the cleared step ended.
@@ -134,8 +136,8 @@ public class Stage_4_Manager : MonoBehaviour {
 		LoadNextStep();
 	}
 	/// <summary>
-	/// Unlike StartLoadingStage, this keeps earlier soldiers active, sets no enemy targets and
-	/// leaves the player in place.
+	/// Unlike StartLoadingStage, this keeps earlier soldiers active and leaves the player in
+	/// place.
 	/// </summary>
 	void LoadNextStep(){
 		for (int i = 0; i < LevelSteps.Length; i++) {
@@ -147,12 +149,21 @@ public class Stage_4_Manager : MonoBehaviour {
 						LevelSteps[i].ShowObjects[b].gameObject.SetActive (true);
 					}
 				}
-				//reset the numbers of the killed enemies
-				KilledEnemiesCount = 0;
-				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
-				
-				//activate enemies and soilder in this step
-				LevelSteps[i].EnemyGroup.SetActive (true);
+				if(LevelSteps[i].EnemyGroup != null){
+					//reset the numbers of the killed enemies
+					KilledEnemiesCount = 0;
+					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+					
+					//activate enemies and soilder in this step
+					LevelSteps[i].EnemyGroup.SetActive (true);
+					for (int d = 0; d < LevelSteps[i].EnemyGroup.transform.childCount; d++) {
+						if(LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<DaeshSoilder>() && LevelSteps[i].SoildersGroup != null){
+							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<DaeshSoilder>().GroupEnemyTarget = LevelSteps[i].SoildersGroup.transform;
+						}else if(LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>() && LevelSteps[i].SoildersGroup != null){
+							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>().GroupTargets = LevelSteps[i].SoildersGroup.transform;
+						}
+					}
+				}
 				if(LevelSteps[i].SoildersGroup != null){
 					LevelSteps[i].SoildersGroup.SetActive (true);
 				}
@@ -167,16 +178,18 @@ public class Stage_4_Manager : MonoBehaviour {
 					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1f, true, false, 0f);
 				}
 				
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				if(LevelSteps[i].EnemyGroup != null){
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 			}
 		}
 	}
 	void OneOfEnemyMembersKilled(){
 		CurrentMembersInTheGroup --;
 		KilledEnemiesCount ++;
-		// The shown total shrinks with each kill: with 4 enemies the first kill shows "1 / 3".
-		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + CurrentMembersInTheGroup.ToString();
+		// The shown total is the group's size: with 4 enemies the first kill shows "1 / 4".
+		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + (KilledEnemiesCount + CurrentMembersInTheGroup).ToString();
 		//save data
 		if(CurrentMembersInTheGroup == 0 && PlayerHealth.instance.PlayerAlive){
 			Invoke("SaveGame",2);

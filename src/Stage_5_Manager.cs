@@ -70,14 +70,15 @@ public class Stage_5_Manager : MonoBehaviour {
 					LevelSteps[i].BlockWall.SetActive (true);
 				}
 				
-				// A step without an EnemyGroup throws here, as only the activation above checks it
-				// for null.
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
-				
-				//reset the numbers of the killed enemies
-				KilledEnemiesCount = 0;
-				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+				// A step without an EnemyGroup keeps the current group and the counter as they were.
+				if(LevelSteps[i].EnemyGroup != null){
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+					
+					//reset the numbers of the killed enemies
+					KilledEnemiesCount = 0;
+					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+				}
 
 				// Step index 0 never moves the player; later steps spawn at the previous step's
 				// PlayerPos.
@@ -135,8 +136,7 @@ public class Stage_5_Manager : MonoBehaviour {
 		LoadNextStep();
 	}
 	/// <summary>
-	/// Earlier soldier groups stay active and enemy targets are not reassigned here, unlike in
-	/// StartLoadingStage.
+	/// Earlier soldier groups stay active here, unlike in StartLoadingStage.
 	/// </summary>
 	void LoadNextStep(){
 		for (int i = 0; i < LevelSteps.Length; i++) {
@@ -148,12 +148,21 @@ public class Stage_5_Manager : MonoBehaviour {
 						LevelSteps[i].ShowObjects[b].gameObject.SetActive (true);
 					}
 				}
-				//reset the numbers of the killed enemies
-				KilledEnemiesCount = 0;
-				EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
-				
-				//activate enemies and soilder in this step
-				LevelSteps[i].EnemyGroup.SetActive (true);
+				if(LevelSteps[i].EnemyGroup != null){
+					//reset the numbers of the killed enemies
+					KilledEnemiesCount = 0;
+					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+					
+					//activate enemies and soilder in this step
+					LevelSteps[i].EnemyGroup.SetActive (true);
+					for (int d = 0; d < LevelSteps[i].EnemyGroup.transform.childCount; d++) {
+						if(LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<DaeshSoilder>() && LevelSteps[i].SoildersGroup != null){
+							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<DaeshSoilder>().GroupEnemyTarget = LevelSteps[i].SoildersGroup.transform;
+						}else if(LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>() && LevelSteps[i].SoildersGroup != null){
+							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>().GroupTargets = LevelSteps[i].SoildersGroup.transform;
+						}
+					}
+				}
 				if(LevelSteps[i].SoildersGroup != null){
 					LevelSteps[i].SoildersGroup.SetActive (true);
 				}
@@ -168,17 +177,18 @@ public class Stage_5_Manager : MonoBehaviour {
 					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1f, true, false, 0f);
 				}
 				
-				CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				if(LevelSteps[i].EnemyGroup != null){
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 			}
 		}
 	}
 	void OneOfEnemyMembersKilled(){
 		CurrentMembersInTheGroup --;
 		KilledEnemiesCount ++;
-		// The shown total counts only the enemies still alive, so 3 enemies read "1 / 2" after one
-		// kill.
-		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + CurrentMembersInTheGroup.ToString();
+		// The shown total is the group's size, so 3 enemies read "1 / 3" after one kill.
+		EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + (KilledEnemiesCount + CurrentMembersInTheGroup).ToString();
 		//save data
 		if(CurrentMembersInTheGroup == 0 && PlayerHealth.instance.PlayerAlive){
 			Invoke("SaveGame",2);

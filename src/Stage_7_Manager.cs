@@ -95,13 +95,14 @@ public class Stage_7_Manager : MonoBehaviour
 				if (LevelSteps [i].BlockWall != null) {
 					LevelSteps [i].BlockWall.SetActive (true);
 				}
-				// EnemyGroup is read here without a null check, so every step that can become
-				// current needs one.
-				CurrentGroupActivated = LevelSteps [i].EnemyGroup.transform;
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
-				KilledEnemiesCount = 0;
-				// A group with 5 children starts the readout at "0 / 5".
-				EnemiesSoilderCount.text = KilledEnemiesCount + " / " + LevelSteps [i].EnemyGroup.transform.childCount;
+				// A step without an EnemyGroup keeps the current group and the readout as they were.
+				if (LevelSteps [i].EnemyGroup != null) {
+					CurrentGroupActivated = LevelSteps [i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+					KilledEnemiesCount = 0;
+					// A group with 5 children starts the readout at "0 / 5".
+					EnemiesSoilderCount.text = KilledEnemiesCount + " / " + LevelSteps [i].EnemyGroup.transform.childCount;
+				}
 				// Resuming at a later step puts the player at the previous step's PlayerPos, where
 				// that step was cleared.
 				if ((i > 0) && LevelSteps [i - 1].PlayerPos != null) {
@@ -169,8 +170,7 @@ public class Stage_7_Manager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Unlike StartLoadingStage, this does not retarget enemies, hide the earlier allies or move
-	/// the player.
+	/// Unlike StartLoadingStage, this does not hide the earlier allies or move the player.
 	/// </summary>
 	void LoadNextStep () {
 		for (int i = 0; i < LevelSteps.Length; i++) {
@@ -181,9 +181,18 @@ public class Stage_7_Manager : MonoBehaviour
 						LevelSteps [i].ShowObjects[j].gameObject.SetActive (true);
 					}
 				}
-				KilledEnemiesCount = 0;
-				EnemiesSoilderCount.text = KilledEnemiesCount + " / " + LevelSteps [i].EnemyGroup.transform.childCount;
-				LevelSteps [i].EnemyGroup.SetActive (true);
+				if (LevelSteps [i].EnemyGroup != null) {
+					KilledEnemiesCount = 0;
+					EnemiesSoilderCount.text = KilledEnemiesCount + " / " + LevelSteps [i].EnemyGroup.transform.childCount;
+					LevelSteps [i].EnemyGroup.SetActive (true);
+					for (int j = 0; j < LevelSteps [i].EnemyGroup.transform.childCount; j++) {
+						if (LevelSteps [i].EnemyGroup.transform.GetChild (j).GetComponent<DaeshSoilder> () && LevelSteps [i].SoildersGroup != null) {
+							LevelSteps [i].EnemyGroup.transform.GetChild (j).GetComponent<DaeshSoilder> ().GroupEnemyTarget = LevelSteps [i].SoildersGroup.transform;
+						} else if (LevelSteps [i].EnemyGroup.transform.GetChild (j).GetComponent<Minigun_Soilder> () && LevelSteps [i].SoildersGroup != null) {
+							LevelSteps [i].EnemyGroup.transform.GetChild (j).GetComponent<Minigun_Soilder> ().GroupTargets = LevelSteps [i].SoildersGroup.transform;
+						}
+					}
+				}
 				if (LevelSteps [i].SoildersGroup != null) {
 					LevelSteps [i].SoildersGroup.SetActive (true);
 				}
@@ -193,8 +202,10 @@ public class Stage_7_Manager : MonoBehaviour
 				if ((LevelSteps.Length - 1 == i) && FinalStepMusic != null) {
 					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1, true, false, 0);
 				}
-				CurrentGroupActivated = LevelSteps [i].EnemyGroup.transform;
-				CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				if (LevelSteps [i].EnemyGroup != null) {
+					CurrentGroupActivated = LevelSteps [i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 			}
 			
 		}
@@ -202,13 +213,14 @@ public class Stage_7_Manager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// CurrentMembersInTheGroup counts survivors, so with 5 enemies and 2 killed the readout shows
-	/// "2 / 3". Progress is saved only if the player is still alive when the last enemy dies.
+	/// CurrentMembersInTheGroup counts survivors, and the readout shows kills over the group's size:
+	/// with 5 enemies and 2 killed it shows "2 / 5". Progress is saved only if the player is still
+	/// alive when the last enemy dies.
 	/// </summary>
 	void OneOfEnemyMembersKilled () {
 		CurrentMembersInTheGroup--;
 		KilledEnemiesCount++;
-		EnemiesSoilderCount.text = KilledEnemiesCount + " / " + CurrentMembersInTheGroup;
+		EnemiesSoilderCount.text = KilledEnemiesCount + " / " + (KilledEnemiesCount + CurrentMembersInTheGroup);
 		if (CurrentMembersInTheGroup == 0 && PlayerHealth.instance.PlayerAlive) {
 			Invoke ("SaveGame", 2);
 		}

@@ -54,9 +54,9 @@ public class TruckWithMinigun : MonoBehaviour {
 			GetComponent<AudioSource>().clip = Sounds.EndShooting;
 			GetComponent<AudioSource>().Play();
 		}
-		// On player death with audio still running, forces the wind-down branch above on the next
-		// frame.
-		if (!PlayerHealth.instance.PlayerAlive && GetComponent<AudioSource>().isPlaying) {
+		// On player death with the firing loop still running, forces the wind-down branch above on
+		// the next frame.
+		if (!PlayerHealth.instance.PlayerAlive && GetComponent<AudioSource>().isPlaying && GetComponent<AudioSource>().clip == Sounds.Shooting) {
 			StartShooting = false;
 			minigun_shooting = true;
 		}

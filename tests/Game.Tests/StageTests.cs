@@ -39,7 +39,7 @@ public class StageTests : GameTest
 		LoadStage(1);
 		Assert.Equal("0 / 2", Text("EnemiesCount"));
 		Kill("Enemy_1_1");
-		Assert.Equal("1 / 1", Text("EnemiesCount"));
+		Assert.Equal("1 / 2", Text("EnemiesCount"));
 		Kill("Enemy_1_2");
 		Run("wait 2.1");
 		Assert.False(Find("Wall_1").activeSelf);
@@ -87,8 +87,10 @@ public class StageFlowTests : GameTest
 	/// and trucks through their gunner.</summary>
 	static void ClearGroup(int step)
 	{
+		string total = Text("EnemiesCount").Split(" / ")[1];
 		foreach (Transform member in Host.SceneObjects().Find(g => g.name == "EnemyGroup_" + step).GetComponentsInChildren<Transform>())
 			if (member.GetComponent<DaeshSoilder>() != null || member.GetComponent<TankManager>() != null) member.SendMessage("GetDamage", 1000);
+		Assert.Equal(total + " / " + total, Text("EnemiesCount"));
 	}
 
 	[Fact]
@@ -111,6 +113,7 @@ public class StageFlowTests : GameTest
 		Assert.Contains("stage 2 save game", Host.Log);
 		Assert.True(Find("SupportGroup_2").activeSelf);
 		Assert.Equal("Place_2_1", Get<ArmySoilder>("Ally_3").PlaceTarget.name);
+		Assert.Equal(Find("SupportGroup_2").transform, Get<DaeshSoilder>("Enemy_2_1").GroupEnemyTarget);
 		ClearGroup(2);
 		Run("wait 10.1");
 		Assert.True(Find("WinWindow").activeSelf);
@@ -163,6 +166,18 @@ public class StageFlowTests : GameTest
 	[Fact]
 	public void S4to7_SupportTeamTriggerAndEachStageToItsEnd()
 	{
+		// Step 2 without an enemy group: reached by clearing step 1, then resumed from the save.
+		for (int load = 1; load <= 2; load++)
+		{
+			Host.LoadScene("Stage_4");
+			Get<Stage_4_Manager>("StageManager").LevelSteps[1].EnemyGroup = null;
+			Host.RunFrame();
+			if (load == 1) ClearGroup(1);
+			Run("wait 2.1");
+		}
+		Assert.Equal(2, StagesManager.instance.StageCurrentStep);
+		Assert.Equal(Find("PlayerPos_1").transform.position, Player.position);
+		PlayerPrefs.DeleteAll();
 		for (int stage = 4; stage <= 7; stage++)
 		{
 			LoadStage(stage);

@@ -49,7 +49,7 @@ public class WorldTests : GameTest
 		post.SendMessage("GetDamage", 30);
 		Assert.Equal("die_ff", post.currentAnimation);
 		Assert.False(post.GetComponent<CapsuleCollider>().enabled);
-		Assert.Equal("1 / 1", Text("EnemiesCount"));
+		Assert.Equal("1 / 2", Text("EnemiesCount"));
 		Run("wait 6.1");
 		Assert.True(post == null);
 	}
@@ -57,7 +57,10 @@ public class WorldTests : GameTest
 	[Fact]
 	public void W2_MinigunPostFiresBurstsUntilBlockedAndStopsWithItsGunner()
 	{
-		LoadStage(6);
+		Host.LoadScene("Stage_6");
+		Get<DaeshSoilder>("Gunner").StartingAnimation = "crouch_aim";
+		Host.RunFrame();
+		Assert.True(Get<DaeshSoilder>("Gunner").Crouch);
 		Get<DaeshSoilder>("Enemy_1_2").Stop = true;
 		Minigun_Soilder gun = Get<Minigun_Soilder>("MinigunPost_1");
 		Run("wait 0.8");
@@ -74,10 +77,21 @@ public class WorldTests : GameTest
 		Run("wait 2.5");
 		Assert.Equal(0, Count("Bullet(Clone)"));
 
-		Find("MinigunPost_1").transform.GetChild(1).SendMessage("GetDamage", 100);
+		CharacterController gunner = Find("Gunner").AddComponent<CharacterController>();
+		Find("Gunner").SendMessage("GetDamage", 100);
+		Assert.False(gunner.enabled);
 		Assert.True(gun.Stop);
 		Assert.True(Find("Minigun").GetComponent<MeshCollider>().enabled);
-		Assert.Equal("1 / 1", Text("EnemiesCount"));
+		Assert.Equal("1 / 2", Text("EnemiesCount"));
+
+		LoadStage(6);
+		Get<DaeshSoilder>("Enemy_1_2").Stop = true;
+		Run("wait 1.3");
+		Assert.Equal("MinigunLoop", Get<AudioSource>("MinigunPost_1").clip.name);
+		Find("Player").SendMessage("GetDamage", 5000);
+		Run("wait 0.1");
+		Assert.Equal("MinigunEnd", Get<AudioSource>("MinigunPost_1").clip.name);
+		Assert.True(Get<AudioSource>("MinigunPost_1").isPlaying);
 	}
 
 	[Fact]
@@ -93,6 +107,10 @@ public class WorldTests : GameTest
 		Run("wait 1.5");
 		Assert.True(Count("Bullet(Clone)") > 0);
 		Assert.Equal("MinigunLoop", Get<AudioSource>("Truck").clip.name);
+		Find("Player").SendMessage("GetDamage", 5000);
+		Run("wait 0.7");
+		Assert.Equal("MinigunEnd", Get<AudioSource>("Truck").clip.name);
+		Assert.False(Get<AudioSource>("Truck").isPlaying);
 		Get<DaeshSoilder>("Gunner").SendMessage("GetDamage", 100);
 		Assert.True(Get<TruckWithMinigun>("Truck").Stop);
 	}
@@ -120,7 +138,7 @@ public class WorldTests : GameTest
 		float hatch = Find("Hatch").transform.position.y;
 		tank.SendMessage("GetDamage", 300);
 		Assert.True(tank.Stop);
-		Assert.Equal("1 / 1", Text("EnemiesCount"));
+		Assert.Equal("1 / 2", Text("EnemiesCount"));
 		Assert.False(Find("TankWall").activeSelf);
 		Assert.False(Get<Rigidbody>("Hatch").isKinematic);
 		Run("wait 0.3");
@@ -144,6 +162,9 @@ public class WorldTests : GameTest
 		Assert.Equal("Place_1_2b", chained.PlaceTarget.name);
 		Assert.True(ally.StartShooting);
 		Assert.True(Get<DaeshSoilder>("Enemy_1_1").Health < 25);
+		Kill("Enemy_1_1");
+		Run("wait 0.1");
+		Assert.Equal("MinigunPost_1", ally.EnemyTarget.name);
 		ally.SendMessage("GetDamage", 200);
 		Assert.Equal(0, ally.Health);
 		Assert.False(ally.GetComponent<CharacterController>().enabled);
@@ -165,6 +186,7 @@ public class WorldTests : GameTest
 		Run("wait 0.2");
 		Assert.True(own == null);
 		Assert.Equal(1, Count("Effect_Concrete(Clone)"));
+		Assert.Equal(0, Vector3.Angle(Vector3.forward, Find("Effect_Concrete(Clone)").transform.forward), 1);
 
 		Transform hull = Shot("Bullet", new Vector3(14, 1, 10), new Vector3(0, 0, 40), "Enemy", 10);
 		Run("wait 0.2");
@@ -205,6 +227,7 @@ public class WorldTests : GameTest
 		Assert.InRange(Sound("Birds").volume, 0.1f, 1);
 		Run("wait 20");
 		Assert.True(Sound("Wind").isPlaying);
+		Assert.Equal(1, Get<BackgroundSoundManager>("BackgroundSoundManager").Sounds[2].MaxValume);
 
 		LoadStage(1);
 		BackgroundSoundManager background = Get<BackgroundSoundManager>("BackgroundSoundManager");
