@@ -228,7 +228,14 @@ public class Stage_2_Manager : MonoBehaviour
 				KilledEnemiesCount = 0;
 				// A step without an EnemyGroup keeps the counter and the current group as they were.
 				if(LevelSteps[i].EnemyGroup != null)
+				{
 					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+
+					//save it to the current group activated to interact with it until it dead
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					// Each direct child counts as one enemy to kill, whatever component it carries.
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
+				}
 
 				
 				//enable the enemy group and the soilders
@@ -239,14 +246,6 @@ public class Stage_2_Manager : MonoBehaviour
 				if(LevelSteps[i].BlockWall != null)
 					LevelSteps[i].BlockWall.SetActive(true);
 
-
-				//save it to the current group activated to interact with it until it dead
-				if(LevelSteps[i].EnemyGroup != null)
-				{
-					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-					// Each direct child counts as one enemy to kill, whatever component it carries.
-					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
-				}
 
 				//fix the player position using Prev pos
 				if(i > 0)
@@ -414,6 +413,11 @@ public class Stage_2_Manager : MonoBehaviour
 						else if(LevelSteps[i].EnemyGroup.transform.GetChild(i2).GetComponent<Minigun_Soilder>())
 							LevelSteps[i].EnemyGroup.transform.GetChild(i2).GetComponent<Minigun_Soilder>().GroupTargets = LevelSteps[i].SoildersGroup.transform;
 					}
+
+					//save it to the current group activated to interact with it until it dead
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					// The countdown is taken from the child count at load time.
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
 				}
 				// The support group is optional.
 				if(LevelSteps[i].SoildersGroup != null)
@@ -429,14 +433,6 @@ public class Stage_2_Manager : MonoBehaviour
 					SoundManager.instance.CreateNewSound(transform.position, FinalStepMusic, 1, true, false, 0);
 
 
-
-				//save it to the current group activated to interact with it until it dead
-				if(LevelSteps[i].EnemyGroup != null)
-				{
-					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-					// The countdown is taken from the child count at load time.
-					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
-				}
 
 
 			}

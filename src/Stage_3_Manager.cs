@@ -184,6 +184,8 @@ public class Stage_3_Manager : MonoBehaviour {
 					//reset the numbers of the killed enemies
 					KilledEnemiesCount = 0;
 					EnemiesSoilderCount.text = KilledEnemiesCount.ToString() + " / " + LevelSteps[i].EnemyGroup.transform.childCount.ToString();
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
 				}
 
 				if(LevelSteps[i].SoildersGroup != null){
@@ -198,11 +200,6 @@ public class Stage_3_Manager : MonoBehaviour {
 				//play sound
 				if(LevelSteps.Length - 1 == i && FinalStepMusic != null){
 					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1f, true, false, 0f);
-				}
-
-				if(LevelSteps[i].EnemyGroup != null){
-					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
 				}
 
 				// Shooting stays blocked until ReachedToNewPoint runs for the new step.

@@ -162,6 +162,8 @@ public class Stage_5_Manager : MonoBehaviour {
 							LevelSteps[i].EnemyGroup.transform.GetChild(d).GetComponent<Minigun_Soilder>().GroupTargets = LevelSteps[i].SoildersGroup.transform;
 						}
 					}
+					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
 				}
 				if(LevelSteps[i].SoildersGroup != null){
 					LevelSteps[i].SoildersGroup.SetActive (true);
@@ -175,11 +177,6 @@ public class Stage_5_Manager : MonoBehaviour {
 				//play sound
 				if(LevelSteps.Length - 1 == i && FinalStepMusic != null){
 					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1f, true, false, 0f);
-				}
-				
-				if(LevelSteps[i].EnemyGroup != null){
-					CurrentGroupActivated = LevelSteps[i].EnemyGroup.transform;
-					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
 				}
 			}
 		}

@@ -192,6 +192,8 @@ public class Stage_7_Manager : MonoBehaviour
 							LevelSteps [i].EnemyGroup.transform.GetChild (j).GetComponent<Minigun_Soilder> ().GroupTargets = LevelSteps [i].SoildersGroup.transform;
 						}
 					}
+					CurrentGroupActivated = LevelSteps [i].EnemyGroup.transform;
+					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
 				}
 				if (LevelSteps [i].SoildersGroup != null) {
 					LevelSteps [i].SoildersGroup.SetActive (true);
@@ -201,10 +203,6 @@ public class Stage_7_Manager : MonoBehaviour
 				}
 				if ((LevelSteps.Length - 1 == i) && FinalStepMusic != null) {
 					SoundManager.instance.CreateNewSound (transform.position, FinalStepMusic, 1, true, false, 0);
-				}
-				if (LevelSteps [i].EnemyGroup != null) {
-					CurrentGroupActivated = LevelSteps [i].EnemyGroup.transform;
-					CurrentMembersInTheGroup = CurrentGroupActivated.childCount;
 				}
 			}
 			
